@@ -24,6 +24,7 @@ public static class Example
     {
         GameObject.scene.Clear();
         Input.axes.Clear();
+        Input.buttonsDown.Clear();
         GameObject car = Create("racecar");
         car.AddComponent<Rigidbody>();
         Racecar racecar = car.AddComponent<Racecar>();
